@@ -9,6 +9,38 @@ namespace ObleRio
 {
     #region Ümumi sistem
 
+    public static class Ky
+    {
+        public static readonly Color Back = Color.FromArgb(245, 246, 248), Dark = Color.FromArgb(33, 37, 41), Gray = Color.FromArgb(108, 117, 125),
+            Red = Color.FromArgb(200, 16, 46), Yellow = Color.FromArgb(255, 193, 7);
+        public static readonly Font UiFont = new Font("Segoe UI", 10f), UiBold = new Font("Segoe UI", 10f, FontStyle.Bold),
+            TitleFont = new Font("Segoe UI", 16f, FontStyle.Bold), SubFont = new Font("Segoe UI", 9f), Mono = new Font(FontFamily.GenericMonospace, 10f);
+        // The art files are embedded by the build file; replacing a file replaces the picture.
+        public static readonly Icon AppIcon = new Icon(Res("app.ico"));
+        public static readonly Image Mark = Image.FromStream(Res("mark.png")), Logo = Image.FromStream(Res("logo.png"));
+        public static readonly string Version = typeof(Ky).Assembly.GetName().Version.ToString(3);
+
+        private static System.IO.Stream Res(string name) { return typeof(Ky).Assembly.GetManifestResourceStream(name); }
+
+        public static Button Btn(string text, bool primary, EventHandler onClick)
+        {
+            var b = new Button { Text = text, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, FlatStyle = FlatStyle.Flat, Cursor = Cursors.Hand,
+                BackColor = primary ? Red : Color.White, ForeColor = primary ? Color.White : Dark, Padding = new Padding(8, 2, 8, 2), Margin = new Padding(4, 0, 4, 0) };
+            b.FlatAppearance.BorderColor = primary ? Red : Gray;
+            b.Click += onClick;
+            return b;
+        }
+
+        public static void OpenUrl(string url) { System.Diagnostics.Process.Start(url); }
+
+        public static void Run(Func<Form> create)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(create());
+        }
+    }
+
     public class KyForm : Form
     {
         protected readonly Panel Body;
