@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ObleRio;
 using ObleRio.BazaKopyalama;
@@ -8,6 +12,9 @@ using Xunit;
 
 public class MainFormTests
 {
+    // The same start as Ky.Run, so text is measured as in the program.
+    static MainFormTests() { Application.EnableVisualStyles(); Application.SetCompatibleTextRenderingDefault(false); }
+
     static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
     static T Find<T>(Control f, string text) where T : Control => All(f).OfType<T>().Single(c => c.Text == text);
     static TextBox Script(Control f) => All(f).OfType<TextBox>().Single(t => t.Multiline);
@@ -97,25 +104,62 @@ public class MainFormTests
         }
     }
 
-    [Fact]
-    public void AboutButtonOpensDialog()
+    // A WinForms Timer started before the modal dialog opens finds it, reads it and closes it.
+    static T WithAbout<T>(MainForm f, Action open, Func<KyAbout, T> read)
     {
-        using (var f = new MainForm())
+        T seen = default(T);
         using (var timer = new Timer { Interval = 200 })
         {
-            f.Show();
-            string[] texts = null;
             timer.Tick += (s, e) =>
             {
                 var about = Application.OpenForms.OfType<KyAbout>().FirstOrDefault();
                 if (about == null) return;
-                texts = All(about).OfType<Label>().Select(l => l.Text).ToArray();
+                seen = read(about);
                 about.Close();
             };
             timer.Start();
-            Find<Button>(f, "ObleRio haqqında").PerformClick();
-            Assert.Contains(texts, t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^Versiya \d+\.\d+\.\d+ · pulsuz tətbiq$"));
+            open();
+        }
+        return seen;
+    }
+
+    [Fact]
+    public void AboutButtonOpensDialog()
+    {
+        using (var f = new MainForm())
+        {
+            f.Show();
+            var texts = WithAbout(f, () => Find<Button>(f, "ObleRio haqqında").PerformClick(), a => All(a).OfType<Label>().Select(l => l.Text).ToArray());
+            Assert.Contains(texts, t => Regex.IsMatch(t, @"^Versiya \d+\.\d+\.\d+ · pulsuz tətbiq$"));
             Assert.Contains(texts, t => t.StartsWith("Bir MS SQL bazasının surətini"));
+        }
+    }
+
+    [Fact]
+    public void ScreenshotModeWritesPngAndExits()
+    {
+        Size main, about;
+        using (var f = new MainForm())
+        {
+            f.Show();
+            main = f.Size;
+            about = WithAbout(f, f.ShowAbout, a => a.Size);
+        }
+        var stubs = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (!File.Exists(Path.Combine(stubs.FullName, "stubs", "libdwmapi.so"))) stubs = stubs.Parent;
+        foreach (var (args, size) in new[] { ("", main), (" --kyabout", about) })
+        {
+            var png = Path.Combine(Path.GetTempPath(), "kyshot-" + Guid.NewGuid() + ".png");
+            var psi = new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\" --kyshot=" + png + args) { UseShellExecute = false };
+            psi.EnvironmentVariables["LD_LIBRARY_PATH"] = Path.Combine(stubs.FullName, "stubs");
+            using (var p = Process.Start(psi))
+            {
+                bool exited = p.WaitForExit(60000);
+                if (!exited) p.Kill();
+                Assert.True(exited);
+            }
+            using (var img = Image.FromFile(png)) Assert.Equal(size, img.Size);
+            File.Delete(png);
         }
     }
 }
