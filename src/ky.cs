@@ -208,8 +208,8 @@ namespace ObleRio
             {
                 // Same 62% red / yellow split as the header stripe. The second rectangle extends
                 // past the panel's edge and is clipped.
-                e.Graphics.FillRectangle(new SolidBrush(Ky.Red), 0, 0, sep.Width * 62 / 100, 3);
-                e.Graphics.FillRectangle(new SolidBrush(Ky.Yellow), sep.Width * 62 / 100, 0, sep.Width, 3);
+                using (var b1 = new SolidBrush(Ky.Red)) e.Graphics.FillRectangle(b1, 0, 0, sep.Width * 62 / 100, 3);
+                using (var b2 = new SolidBrush(Ky.Yellow)) e.Graphics.FillRectangle(b2, sep.Width * 62 / 100, 0, sep.Width, 3);
             };
             root.Controls.Add(sep);
             root.Controls.Add(L("ObleRio – 1C proqramlaşdırma və təhsil mərkəzi", Ky.UiBold, Ky.Red, 640, new Padding(0, 0, 0, 6)));
