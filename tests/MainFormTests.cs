@@ -105,7 +105,7 @@ public class MainFormTests
     }
 
     // A WinForms Timer started before the modal dialog opens finds it, reads it and closes it.
-    static T WithAbout<T>(MainForm f, Action open, Func<KyAbout, T> read)
+    static T WithAbout<T>(Action open, Func<KyAbout, T> read)
     {
         T seen = default(T);
         using (var timer = new Timer { Interval = 200 })
@@ -129,7 +129,7 @@ public class MainFormTests
         using (var f = new MainForm())
         {
             f.Show();
-            var texts = WithAbout(f, () => Find<Button>(f, "ObleRio haqqında").PerformClick(), a => All(a).OfType<Label>().Select(l => l.Text).ToArray());
+            var texts = WithAbout(() => Find<Button>(f, "ObleRio haqqında").PerformClick(), a => All(a).OfType<Label>().Select(l => l.Text).ToArray());
             Assert.Contains(texts, t => Regex.IsMatch(t, @"^Versiya \d+\.\d+\.\d+ · pulsuz tətbiq$"));
             Assert.Contains(texts, t => t.StartsWith("Bir MS SQL bazasının surətini"));
         }
@@ -143,7 +143,7 @@ public class MainFormTests
         {
             f.Show();
             main = f.Size;
-            about = WithAbout(f, f.ShowAbout, a => a.Size);
+            about = WithAbout(f.ShowAbout, a => a.Size);
         }
         var stubs = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
         while (!File.Exists(Path.Combine(stubs.FullName, "stubs", "libdwmapi.so"))) stubs = stubs.Parent;
